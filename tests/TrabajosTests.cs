@@ -82,14 +82,15 @@ public class TrabajosTests {
     public void ModoNormalApagaXRYRestableceLaCamaraEstereo() {
         app.ModoVR();
         Cuadros(0.1f);
-        camara.transform.localPosition = new Vector3 { x = 1 };
-        camara.transform.localRotation = Quaternion.Euler(0, 30, 0);
+        var pose = camara.transform;
+        pose.localPosition = new Vector3 { x = 1 };
+        pose.localRotation = Quaternion.Euler(0, 30, 0);
         app.ModoNormal();
         Cuadros(0.1f);
         Assert.False(XRSettings.enabled);
         Assert.True(BotonVR);
-        Assert.Equal(Vector3.zero, camara.transform.localPosition);
-        Assert.Equal(Quaternion.identity, camara.transform.localRotation);
+        Assert.Equal(Vector3.zero, pose.localPosition);
+        Assert.Equal(Quaternion.identity, pose.localRotation);
     }
 
     [Fact]
